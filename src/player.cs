@@ -5,6 +5,7 @@ using UnityEngine;
 public class player : MonoBehaviour {
 
 static public float ORIG_SCREEN_H = 752;
+static public float ORIG_SCREEN_W = 1280;
 
 // THE OUTSIDE WORLD
 static public bool   ORIG_SCREEN_RATIO43 = false;
@@ -379,10 +380,10 @@ objs = GameObject.FindGameObjectsWithTag("Enemy");
 foreach (var obj in objs)
 {
     enemy script = obj.GetComponent<enemy>();
-    // Enemy hits use the same two-tile prefilter as the player. The radius test here, however,
-    // measures the enemy against the player's own position.
+    // Enemy hits use the same two-tile prefilter and radius test as the player, measured from the
+    // blast tile.
     if (script.dead == 0 && Mathf.Abs(x - script.tileX) <= 2 && Mathf.Abs(y - script.tileY) <= 2)
-       if ((x == script.tileX && y == script.tileY) || InRange(obj.transform.position, transform.position, tileSize * 0.7f))
+       if ((x == script.tileX && y == script.tileY) || InRange(obj.transform.position, vecExpPosition, tileSize * 0.7f))
        {
            // The blast tile is turned into a coin drop where an enemy died. DestroyBlock only
            // converts cells valued 0 or 2, so bombs and existing pickups stay as they are.

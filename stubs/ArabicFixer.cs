@@ -1,0 +1,159 @@
+// Replacement for the Arabic text library, not the library: own code written from its callers. The
+// text engine that draws GUIText and TextMesh neither joins Arabic letters nor lays them out right to
+// left, so Fix returns a text as it must be drawn: each letter in its joined form, each line in
+// right-to-left order with runs of digits and Latin text kept left to right.
+using System.Text;
+
+namespace UnityArabicSupport
+{
+	public static class ArabicFixer
+	{
+		// How many forms each letter from U+0621 to U+064A has in Unicode's Arabic Presentation
+		// Forms-B, which holds them in this order from U+FE80 (isolated, final, initial, medial):
+		// 1 joins no letter, 2 joins only the letter before it, 4 joins on both sides, 0 is no letter.
+		const string Forms = "122224242444442222444444440000004444444224";
+		const char Tatweel = '\u0640';
+		const char Lam = '\u0644';
+
+		static bool hinduNumbers;
+
+		/// <summary>Digits come out as 0 to 9 (the default).</summary>
+		public static void UseDefaultNumbers()
+		{
+			hinduNumbers = false;
+		}
+
+		/// <summary>Digits come out as Arabic-Indic digits.</summary>
+		public static void UseHinduNumbers()
+		{
+			hinduNumbers = true;
+		}
+
+		public static string Fix(string text)
+		{
+			string[] lines = text.Split('\n');
+			for (int i = 0; i < lines.Length; i++)
+				lines[i] = Digits(HasArabic(lines[i]) ? Reorder(Shape(lines[i])) : lines[i]);
+			return string.Join("\n", lines);
+		}
+
+		static bool IsArabic(char c)
+		{
+			return (c >= '\u0600' && c <= '\u06FF') || (c >= '\uFB50' && c <= '\uFDFF') || (c >= '\uFE70' && c <= '\uFEFF');
+		}
+
+		static bool IsDigit(char c)
+		{
+			return (c >= '0' && c <= '9') || (c >= '\u0660' && c <= '\u0669');
+		}
+
+		// Left-to-right text: digits and letters of other scripts.
+		static bool IsLeftToRight(char c)
+		{
+			return IsDigit(c) || (char.IsLetter(c) && !IsArabic(c));
+		}
+
+		static bool HasArabic(string line)
+		{
+			foreach (char c in line)
+				if (IsArabic(c)) return true;
+			return false;
+		}
+
+		// 0 for anything that is not a joining letter; tatweel joins on both sides.
+		static int Kind(char c)
+		{
+			if (c == Tatweel) return 4;
+			return c >= '\u0621' && c <= '\u064A' ? Forms[c - 0x621] - '0' : 0;
+		}
+
+		// Harakat lie on a letter and do not break a join.
+		static bool IsMark(char c)
+		{
+			return (c >= '\u064B' && c <= '\u065F') || c == '\u0670';
+		}
+
+		// form: 0 isolated, 1 final, 2 initial, 3 medial.
+		static char Form(char c, int form)
+		{
+			if (c == Tatweel) return c;
+			int code = 0xFE80;
+			for (char k = '\u0621'; k < c; k++) code += Forms[k - 0x621] - '0';
+			return (char)(code + form);
+		}
+
+		static int Neighbour(string s, int i, int step)
+		{
+			for (i += step; i >= 0 && i < s.Length; i += step)
+				if (!IsMark(s[i])) return i;
+			return -1;
+		}
+
+		static string Shape(string s)
+		{
+			StringBuilder sb = new StringBuilder();
+			for (int i = 0; i < s.Length; i++)
+			{
+				char c = s[i];
+				int kind = Kind(c);
+				if (kind == 0)
+				{
+					sb.Append(c);
+					continue;
+				}
+				int prev = Neighbour(s, i, -1);
+				int next = Neighbour(s, i, 1);
+				bool joinsBefore = kind >= 2 && prev >= 0 && Kind(s[prev]) == 4;
+				int alef = c == Lam && next >= 0 ? "\u0622\u0623\u0625\u0627".IndexOf(s[next]) : -1;
+				if (alef >= 0)
+				{
+					// Lam followed by alef is drawn as one ligature, from U+FEF5 on, isolated or final.
+					sb.Append((char)(0xFEF5 + alef * 2 + (joinsBefore ? 1 : 0)));
+					i = next;
+					continue;
+				}
+				bool joinsAfter = kind == 4 && next >= 0 && Kind(s[next]) >= 2;
+				sb.Append(Form(c, joinsBefore ? (joinsAfter ? 3 : 1) : (joinsAfter ? 2 : 0)));
+			}
+			return sb.ToString();
+		}
+
+		// Right-to-left order: the line is read from its end, and each left-to-right run (with the
+		// spaces and signs inside it) is copied in its own order.
+		static string Reorder(string s)
+		{
+			StringBuilder sb = new StringBuilder();
+			int end = s.Length - 1;
+			while (end >= 0)
+			{
+				if (!IsLeftToRight(s[end]))
+				{
+					sb.Append(Mirror(s[end]));
+					end--;
+					continue;
+				}
+				int start = end;
+				for (int k = end - 1; k >= 0 && !IsArabic(s[k]); k--)
+					if (IsLeftToRight(s[k])) start = k;
+				sb.Append(s, start, end - start + 1);
+				end = start - 1;
+			}
+			return sb.ToString();
+		}
+
+		static char Mirror(char c)
+		{
+			int i = "()[]{}<>".IndexOf(c);
+			return i < 0 ? c : ")(][}{><"[i];
+		}
+
+		static string Digits(string s)
+		{
+			StringBuilder sb = new StringBuilder(s);
+			for (int i = 0; i < sb.Length; i++)
+				if (IsDigit(sb[i]))
+					sb[i] = (char)((hinduNumbers ? '\u0660' : '0') + (sb[i] >= '\u0660' ? sb[i] - '\u0660' : sb[i] - '0'));
+			return sb.ToString();
+		}
+	}
+}
