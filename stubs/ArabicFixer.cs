@@ -47,12 +47,6 @@ namespace UnityArabicSupport
 			return (c >= '0' && c <= '9') || (c >= '\u0660' && c <= '\u0669');
 		}
 
-		// Left-to-right text: digits and letters of other scripts.
-		static bool IsLeftToRight(char c)
-		{
-			return IsDigit(c) || (char.IsLetter(c) && !IsArabic(c));
-		}
-
 		static bool HasArabic(string line)
 		{
 			foreach (char c in line)
@@ -118,23 +112,41 @@ namespace UnityArabicSupport
 			return sb.ToString();
 		}
 
-		// Right-to-left order: the line is read from its end, and each left-to-right run (with the
-		// spaces and signs inside it) is copied in its own order.
+		// Right-to-left order: the line is read from its end. Latin text (with the spaces and signs
+		// inside it, and digits that follow it) is copied in its own order, so is each number; a
+		// harakah stays behind its letter, and brackets are mirrored.
 		static string Reorder(string s)
 		{
+			bool[] latin = new bool[s.Length];
+			bool afterLatin = false;
+			for (int i = 0; i < s.Length; i++)
+			{
+				if (char.IsLetter(s[i])) afterLatin = !IsArabic(s[i]);
+				latin[i] = (char.IsLetter(s[i]) && !IsArabic(s[i])) || (s[i] >= '0' && s[i] <= '9' && afterLatin);
+			}
 			StringBuilder sb = new StringBuilder();
 			int end = s.Length - 1;
 			while (end >= 0)
 			{
-				if (!IsLeftToRight(s[end]))
+				int start = end;
+				if (latin[end])
 				{
-					sb.Append(Mirror(s[end]));
-					end--;
+					for (int k = end - 1; k >= 0 && !IsArabic(s[k]) && (latin[k] || !IsDigit(s[k])); k--)
+						if (latin[k]) start = k;
+				}
+				else if (IsDigit(s[end]))
+				{
+					while (start > 0 && (IsDigit(s[start - 1]) || (start > 1 && ".,:".IndexOf(s[start - 1]) >= 0 && IsDigit(s[start - 2]))))
+						start--;
+				}
+				else
+				{
+					while (start > 0 && IsMark(s[start])) start--;
+					sb.Append(Mirror(s[start]));
+					sb.Append(s, start + 1, end - start);
+					end = start - 1;
 					continue;
 				}
-				int start = end;
-				for (int k = end - 1; k >= 0 && !IsArabic(s[k]); k--)
-					if (IsLeftToRight(s[k])) start = k;
 				sb.Append(s, start, end - start + 1);
 				end = start - 1;
 			}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -39,10 +40,18 @@ public abstract class Game
 		Program.Start();
 	}
 
-	/// <summary>A level scene with a board of its own (rows of up to 13 tiles; the rest is empty).</summary>
+	/// <summary>A level scene with a board of its own (rows of up to 13 tiles; the rest is empty). A
+	/// board without enemies gets one caged in the bottom right corner, or the level is won at once.</summary>
 	protected void Level(string name, params string[] rows)
 	{
-		Scenes.Map = string.Join("\n", rows);
+		List<string> board = rows.ToList();
+		if (!rows.Any(r => r.IndexOfAny(new[] { 'E', 'D' }) >= 0))
+		{
+			while (board.Count < 7) board.Add("");
+			board.Add("............#");
+			board.Add("...........#E");
+		}
+		Scenes.Map = string.Join("\n", board);
 		Engine.Load(name);
 	}
 
