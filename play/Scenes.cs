@@ -1,6 +1,5 @@
 // The scenes as the scene files would hold them, built in code: every texture is a blank named
 // placeholder, every sound silent.
-using System;
 using System.Reflection;
 using UnityEngine;
 

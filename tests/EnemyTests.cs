@@ -145,7 +145,7 @@ public class EnemyTests : Game
 		Assert.Single(Drawn("TexMenuVictory"));
 		Assert.Equal(0, Time.timeScale);
 		Run("wait 0.6");
-		Assert.Single(Drawn("TexStar").Where(d => d.Where.width == 128));
+		Assert.Single(Drawn("TexStar"), d => d.Where.width == 128);
 		Run("wait 1.5");
 		Assert.Equal(3, PlayerPrefs.GetInt("level11"));
 		Assert.Equal(12, PlayerPrefs.GetInt("MAX_LEVEL"));

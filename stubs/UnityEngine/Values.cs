@@ -13,11 +13,6 @@ namespace UnityEngine
 			this.x = x;
 			this.y = y;
 		}
-
-		public override string ToString()
-		{
-			return "(" + x + ", " + y + ")";
-		}
 	}
 
 	/// <summary>Its only instance fields are x, y and z: the scripts assign them one by one.</summary>
