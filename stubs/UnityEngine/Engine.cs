@@ -84,25 +84,25 @@ namespace UnityEngine
 		public static void Step(float dt)
 		{
 			Time.Advance(dt);
+			// Objects leave the scene only at the end of a frame, so the snapshot holds live ones.
 			List<MonoBehaviour> behaviours = Scene.SelectMany(go => go.components.OfType<MonoBehaviour>()).ToList();
 			foreach (MonoBehaviour b in behaviours)
-				if (!b.started && !b.gameObject.destroyed)
+				if (!b.started)
 				{
 					b.started = true;
 					Send(b, "Start");
 				}
 			foreach (MonoBehaviour b in behaviours)
-				if (!b.gameObject.destroyed) Send(b, "Update");
+				Send(b, "Update");
 			foreach (Routine r in routines.ToList())
-				if (Time.frameCount > r.Frame && Time.time >= r.Until && !r.Owner.gameObject.destroyed && !Resume(r))
+				if (Time.frameCount > r.Frame && Time.time >= r.Until && !Resume(r))
 					routines.Remove(r);
 			DrawList.Clear();
 			foreach (MonoBehaviour b in behaviours)
-				if (!b.gameObject.destroyed)
-				{
-					GUI.matrix = Matrix4x4.identity;
-					Send(b, "OnGUI");
-				}
+			{
+				GUI.matrix = Matrix4x4.identity;
+				Send(b, "OnGUI");
+			}
 			foreach (GameObject go in Scene.Where(g => g.pendingDestroy).ToList())
 			{
 				Scene.Remove(go);
