@@ -48,6 +48,7 @@ public static class Scenes
 	{
 		MainCamera();
 		GameObject p = new GameObject("thePlayer");
+		p.transform.localScale = new Vector3(128, 128, 1);
 		p.AddComponent<Renderer>();
 		player pl = p.AddComponent<player>();
 		p.AddComponent<anim>();

@@ -27,6 +27,7 @@ public class enemy : MonoBehaviour {
 	private float deadTime;
 	private bool fallingDeath;
 	private Vector3 initScale;
+	private int blastFrames;
 
 	// Heading codes as the player's: 1 up (y-1), 2 right (x+1), 3 down (y+1), 4 left (x-1).
 	private static readonly int[] stepX = {0, 0, 1, 0, -1};
@@ -46,6 +47,7 @@ public class enemy : MonoBehaviour {
 
 		if (dead == 1) {
 			deadTime += Time.deltaTime;
+			blastFrames--;
 			if (fallingDeath) {
 				// Shrinks as the player's fall does: 120/128 of its size a second, the last half twice as fast.
 				float scale = 1 - deadTime * 120 / 128;
@@ -54,7 +56,12 @@ public class enemy : MonoBehaviour {
 				transform.localScale = new Vector3(initScale.x * scale, initScale.y * scale, initScale.z);
 			}
 			if (deadTime >= 1.5f) {
-				Destroy(gameObject);
+				// Out of sight from then on; it leaves the scene once each bomb it dropped has gone off
+				// and that blast, which names it as its creator, has spread.
+				renderer.enabled = false;
+				if (bombCount == bombTotal && blastFrames < 0) {
+					Destroy(gameObject);
+				}
 			}
 			return;
 		}
@@ -151,6 +158,8 @@ public class enemy : MonoBehaviour {
 
 	public void ReleaseBomb() {
 		bombCount++;
+		// The blast spreads a tile a frame, bombRange tiles from the bomb's own.
+		blastFrames = bombRange + 1;
 	}
 
 	public void Die(bool falling) {

@@ -101,8 +101,10 @@ namespace UnityArabicSupport
 				int alef = c == Lam && next >= 0 ? "\u0622\u0623\u0625\u0627".IndexOf(s[next]) : -1;
 				if (alef >= 0)
 				{
-					// Lam followed by alef is drawn as one ligature, from U+FEF5 on, isolated or final.
+					// Lam followed by alef is drawn as one ligature, from U+FEF5 on, isolated or final; the
+					// harakat between them stay behind it.
 					sb.Append((char)(0xFEF5 + alef * 2 + (joinsBefore ? 1 : 0)));
+					sb.Append(s, i + 1, next - i - 1);
 					i = next;
 					continue;
 				}
@@ -113,8 +115,8 @@ namespace UnityArabicSupport
 		}
 
 		// Right-to-left order: the line is read from its end. Latin text (with the spaces and signs
-		// inside it, and digits that follow it) is copied in its own order, so is each number; a
-		// harakah stays behind its letter, and brackets are mirrored.
+		// inside it, digits that follow it and a number that touches it from before) is copied in its
+		// own order, so is each number; a harakah stays behind its letter, and brackets are mirrored.
 		static string Reorder(string s)
 		{
 			bool[] latin = new bool[s.Length];
@@ -124,6 +126,8 @@ namespace UnityArabicSupport
 				if (char.IsLetter(s[i])) afterLatin = !IsArabic(s[i]);
 				latin[i] = (char.IsLetter(s[i]) && !IsArabic(s[i])) || (s[i] >= '0' && s[i] <= '9' && afterLatin);
 			}
+			for (int i = s.Length - 2; i >= 0; i--)
+				if (IsDigit(s[i]) && latin[i + 1]) latin[i] = true;
 			StringBuilder sb = new StringBuilder();
 			int end = s.Length - 1;
 			while (end >= 0)

@@ -48,8 +48,10 @@ public class ArabicTests : Game
 	[InlineData("\u0648\u0631\u062F", "\uFEA9\uFEAD\uFEED")]
 	[InlineData("\u0628\u0644\u0627 \u0644\u0627", "\uFEFB \uFEFC\uFE91")]
 	[InlineData("\u0628\u0650\u0646", "\uFEE6\uFE91\u0650")]
+	[InlineData("\u0628\u0650\u0644\u064E\u0627\u062F", "\uFEA9\uFEFC\u064E\uFE91\u0650")]
 	[InlineData("\u0639\u062F\u062F 12 (\u0662\u0663)\n\u0628", "(23) 12 \uFEA9\uFEAA\uFECB\n\uFE8F")]
 	[InlineData("\u0627\u0633\u0645 Level 12", "Level 12 \uFEE2\uFEB3\uFE8D")]
+	[InlineData("\u0645\u0631\u062D\u0628\u0627 10px", "10px \uFE8E\uFE92\uFEA3\uFEAE\uFEE3")]
 	[InlineData("Level 12 (a)", "Level 12 (a)")]
 	public void LettersJoinAndLinesRunRightToLeft(string text, string drawn)
 	{

@@ -114,6 +114,23 @@ public class EnemyTests : Game
 	}
 
 	[Fact]
+	public void DeadEnemyStaysOutOfSightUntilItsBombHasGoneOffAndKillsWithTheStandingDeath()
+	{
+		// The carrier drops its bomb at (2,0) at 3 s and walks to (3,0), where the player's bomb from
+		// (3,1) kills it at 4.6 s; the player comes back to (2,1), in reach of the carrier's bomb.
+		Level("level11", "##D.#", "##BP.", ".....", "", "", "", "", "............#", "...........#E");
+		Run("wait 0.6", "fire", "move 1 0", "wait 0.4", "move 0 -1", "wait 0.4", "move 0 0", "wait 3.3",
+			"move 0 1", "wait 0.6", "move -1 0", "wait 1.2");
+		enemy carrier = Enemies.Single(e => e.bombTotal == 1);
+		Assert.Equal(1, carrier.dead);
+		Assert.False(carrier.renderer.enabled);
+		Run("wait 1");
+		Assert.Equal(1, Get<int>(Player, "dead"));
+		Assert.Equal(128, Player.transform.localScale.x);
+		Assert.Single(Enemies);
+	}
+
+	[Fact]
 	public void BlastKillsEnemiesForCoinsAndScoreAndTwoAtOncePayTheComboB1()
 	{
 		Level("level11", Trap);

@@ -135,8 +135,9 @@ public class MenuTests : Game
 		Run("wait 1", "click 640 260", "wait 0.5");
 		Assert.Equal(1, Page);
 		Assert.Equal(279, Drawn("TexLevels1").Single().Where.x, 2);
-		Run("click 1100 380", "wait 0.1");
-		Assert.True(Drawn("TexLevels1").Single().Where.x < 279);
+		Run("click 1100 380");
+		Frames(3);
+		Assert.True(Drawn("TexLevels1").Single().Where.x < 200);
 		Run("wait 0.3");
 		Assert.Equal(1, Page);
 		Assert.Equal(279, Drawn("TexLevels1").Single().Where.x, 2);
