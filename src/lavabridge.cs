@@ -67,6 +67,9 @@ public class lavabridge : MonoBehaviour {
 					p.Exploded(tileX, tileY, 0, 0, null);
 					p.SetField(tileX, tileY, 3);
 				}
+				else if (destroyTime >= 0.9f) {
+					Animate (6);
+				}
 				else if (destroyTime >= 0.8f) {
 					Animate (5);
 				}

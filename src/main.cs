@@ -610,6 +610,9 @@ public class main : MonoBehaviour {
 		// First frame plays the click. Then the bars slide out for 0.5 s, capped at 180, before
 		// the scene "level" + n loads. The return skips all other drawing meanwhile.
 		if (LoadLevel > 0) {
+			if (Event.current.type != EventType.Repaint) {
+				return;
+			}
 			if (LoadLevelTime == 0) {
 				if (player.SETTING_Sound_On) {
 					audioClick.Play(); 
@@ -853,7 +856,9 @@ public class main : MonoBehaviour {
 			
 			// The timeout counts down only while this block runs, so it pauses during help and
 			// loading.
-			HintTimeout -= Time.deltaTime;
+			if (Event.current.type == EventType.Repaint) {
+				HintTimeout -= Time.deltaTime;
+			}
 			if (HintTimeout > 0 && !MAC) {
 				float pos = 0;
 				if (HintText == "1") {

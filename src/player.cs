@@ -1916,8 +1916,8 @@ if (useCenterDT)
         dx = -dx;
     }
     else
-    if (centerDX < dx)
-        dx = centerDX;
+    if (centerDX < -dx)
+        dx = -centerDX;
 
     if (centerDY < 0)
     {
@@ -1926,8 +1926,8 @@ if (useCenterDT)
         dy = -dy;
     }
     else
-    if (centerDY < dy)
-        dy = centerDY;
+    if (centerDY < -dy)
+        dy = -centerDY;
 
     if (Mathf.Abs(centerDX) < centerTolerance)
         dx = 0;
@@ -2435,7 +2435,8 @@ void OnGUI()
             Application.LoadLevel(LoadLevel);
             LoadLevelTime = -1000;
         }
-        LoadLevelTime = LoadLevelTime + (GlobalTime - GlobalTimeOld);
+        if (Event.current.type == EventType.Repaint)
+            LoadLevelTime = LoadLevelTime + (GlobalTime - GlobalTimeOld);
     }
 
 Matrix4x4 tmp = GUI.matrix;
@@ -2521,7 +2522,8 @@ else
 
 if (LevelNameTimout > 0)
 {
-    LevelNameTimout -= Time.deltaTime;
+    if (Event.current.type == EventType.Repaint)
+        LevelNameTimout -= Time.deltaTime;
     // The title appears once 7 s of its 11.3 s timer remain. It fades in over the first half
     // second (alpha = (7 - t) * 2) and out over the last 0.3 s.
     if (LevelNameTimout <= 7)
@@ -2782,7 +2784,8 @@ if (MenuShown)
     {
     // While the victory menu is open, victoryTime advances on real time, because Time.timeScale is
     // 0 there.
-    victoryTime += GlobalTime - GlobalTimeOld;
+    if (Event.current.type == EventType.Repaint)
+        victoryTime += GlobalTime - GlobalTimeOld;
     GUI.DrawTextureWithTexCoords(new Rect(Screen.width / 2 - scaleVector.y * 256f, Screen.height / 2 - scaleVector.y * 256f, scaleVector.y * 512f, scaleVector.y * 512f), TexMenuVictory, new Rect(0f / 100f, 0f / 100f, 100f / 100f, 100f / 100f), true);
    	int showScore = 0;
     // The score counts up from 3.5 s. At 4.0 s it shows Score/1.5 * 0.5, a third of the score, and
@@ -2790,6 +2793,7 @@ if (MenuShown)
     if (victoryTime >= 4.5f)
     	showScore = Score;
     else
+    if (victoryTime >= 3.5f)
         showScore = Mathf.RoundToInt(((float)Score / 1.5f) * ((float)victoryTime - 3.5f));
     GUI.matrix = rotMatrix;
     GUI.skin = skinScore2;
@@ -2799,7 +2803,7 @@ if (MenuShown)
     // drives the counter animation.
     if (victoryTime >= 3.5f && Score >= Score1Star && victoryStars < 1)
     {
-        int stars = PlayerPrefs.GetInt(Application.loadedLevelName, 0);
+        int stars = PlayerPrefs.GetInt("level" + Application.loadedLevelName.Substring(5), 0);
         if (stars < 3 && Score >= Score3Stars)
             victoryStarAdd = 3 - stars;
       	else
@@ -2859,7 +2863,8 @@ GUI.matrix = tmp;
     {
 	if (MenuStatus == 0)
     {
-        MenuTime += GlobalTime - GlobalTimeOld;
+        if (Event.current.type == EventType.Repaint)
+            MenuTime += GlobalTime - GlobalTimeOld;
         // The pause banner alternates between its two texture halves every 0.6 s of real time.
         while (MenuTime >= 0.6f)
         {

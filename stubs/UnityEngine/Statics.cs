@@ -231,4 +231,13 @@ namespace UnityEngine
 				Engine.DrawList.Add(new Drawn { Name = image.name, Where = matrix.Apply(position), Coords = texCoords });
 		}
 	}
+
+	public enum EventType { Repaint }
+
+	/// <summary>OnGUI runs once a frame here, as the repaint pass, so the current event is always Repaint.</summary>
+	public class Event
+	{
+		public static readonly Event current = new Event();
+		public EventType type = EventType.Repaint;
+	}
 }
